@@ -29,6 +29,7 @@ public class OptionsCrtl : MonoBehaviour
 	public void OnBackPressed ()
 	{
 		Debug.Log ("[OPTIONS] Back");
+		Registry.SerializeAll ();
 		Application.LoadLevel ("MainMenu");
 	}
 
