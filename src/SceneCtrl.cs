@@ -313,22 +313,32 @@ public class SceneCtrl : MonoBehaviour
 	
 	private void MoveIconBar (Vector2 touch)
 	{
+		// The bar follows the finger sideways from its last snapped slot.
+		float offset = (touch.x - lastTouchPosition.x) * UNKNOWN_COEFFICIENT;
+		iconsBarRoot.transform.localPosition = new Vector3 (lastSnapPosition * 150F - 150 + offset, 70f, 0f);
 	}
 	
 	private void SnapIconBarToPosition (int iconOffset = 0)
 	{	
+		// Nearest whole slot to where the bar stands, plus the offset given.
+		SnapIconBarTo (Mathf.RoundToInt ((iconsBarRoot.transform.localPosition.x + 150f) / 150f) + iconOffset);
 	}
 	
 	public void SnapIconBarToNext ()
 	{
+		SnapIconBarTo (lastSnapPosition - VISIBLE_ICONS);
 	}
 		
 	public void SnapIconBarToPrevious ()
 	{
+		SnapIconBarTo (lastSnapPosition + VISIBLE_ICONS);
 	}
 	
 	private void SnapIconBarTo (int position)
 	{
+		// Slot 0 shows the first VISIBLE_ICONS icons; the bar never leaves the list of props.
+		lastSnapPosition = Mathf.Clamp (position, VISIBLE_ICONS - propsPrefabs.Count, 0);
+		iconsBarRoot.transform.localPosition = new Vector3 (lastSnapPosition * 150F - 150, 70f, 0f);
 	}
 				
 	
