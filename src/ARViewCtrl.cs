@@ -18,6 +18,8 @@ public class ARViewCtrl : MonoBehaviour {
 	void Awake () {
 		barbieController = GameObject.FindGameObjectWithTag ("BarbieModel").GetComponent<BarbieCtrl>();
 		photoSavedMessage.SetActive (false);
+		// The scene built in the editor sits on the image target until ReturnToSceneConfig takes it off
+		Registry.currentScene.transform.parent = GameObject.Find ("ImageTarget").transform.FindChild ("VisibilityNode");
 	}
 
 	void Start () {
