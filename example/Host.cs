@@ -39,7 +39,8 @@ public static class Host
 		switch (a[0]) {
 		case "press":
 			var target = Find (a[1]);
-			events = () => target.SendMessage (a[2], a.Length > 3 ? a[3] : null);
+			string method = a[2], value = a.Length > 3 ? a[3] : null;
+			events = () => target.SendMessage (method, value);
 			break;
 		case "key":
 			Input.SetKeyDown ((KeyCode)Enum.Parse (typeof (KeyCode), a[1], true));
@@ -58,7 +59,8 @@ public static class Host
 			Touch (TouchPhase.Ended, F (3), F (4));
 			break;
 		case "swipe":
-			events = () => level.SendMessage ("OnSwipe", new SwipeGesture { Direction = a[1] == "left" ? FingerGestures.SwipeDirection.Left : FingerGestures.SwipeDirection.Right });
+			var swipe = new SwipeGesture { Direction = a[1] == "left" ? FingerGestures.SwipeDirection.Left : FingerGestures.SwipeDirection.Right };
+			events = () => level.SendMessage ("OnSwipe", swipe);
 			break;
 		case "twist":
 			foreach (var phase in new[] { ContinuousGesturePhase.Started, ContinuousGesturePhase.Updated, ContinuousGesturePhase.Ended }) {
@@ -71,8 +73,9 @@ public static class Host
 			break;
 		case "slide":
 			var slider = Find ("SliderSound").GetComponent<UISlider> ();
+			float volume = F (1);
 			events = () => {
-				slider.value = F (1);
+				slider.value = volume;
 				level.SendMessage ("OnSoundVolumeChanged");
 			};
 			break;
