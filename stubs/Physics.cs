@@ -34,7 +34,7 @@ namespace UnityEngine
 				if (box == null || ((1 << go.layer) & layerMask) == 0)
 					continue;
 				var t = go.transform;
-				Vector3 o = Vector3.Divide (t.rotation.inverse * (ray.origin - t.position), t.lossyScale) - box.center;
+				Vector3 o = t.InverseTransformPoint (ray.origin) - box.center;
 				Vector3 d = Vector3.Divide (t.rotation.inverse * ray.direction, t.lossyScale);
 				float near = 0, far = hit.distance;
 				for (int i = 0; i < 3 && near <= far; i++) {
