@@ -137,14 +137,14 @@ public class ARViewCtrl : MonoBehaviour {
 		// Wait until the file is saved into the storage
 		long size = 0;
 		// The file is written asynchronously; it counts as done once two polls 0.1 s apart see the
-		// same nonzero-or-unchanged length. There is no timeout, so a capture that never appears
+		// same nonzero length. There is no timeout, so a capture that never appears
 		// keeps the GUI hidden and the busy flag set.
 		while(true) {
 			
 			FileInfo fileInfo = new FileInfo(path);
 			
 			if( fileInfo.Exists ) {
-				if( size == fileInfo.Length ) {
+				if( size > 0 && size == fileInfo.Length ) {
 					// File saved into the storage
 					EtceteraAndroid.saveImageToGallery(path, "My Barbie image " + index);
 					break;
@@ -159,8 +159,8 @@ public class ARViewCtrl : MonoBehaviour {
 		
 		Debug.Log ("[ARVIEW] PHOTOSHOT: Saved to " + path);
 
-		// Broadcasting MEDIA_MOUNTED on the external storage root asks the system to rescan so the
-		// gallery shows the new image.
+		// Asking the media scanner to scan the external storage root refreshes the gallery
+		// (MEDIA_MOUNTED is the system's own broadcast, refused to apps from Android 4.4 on).
 		ForceGalleryScanner();
 		
 		// Show GUI
@@ -194,7 +194,7 @@ public class ARViewCtrl : MonoBehaviour {
 		AndroidJavaClass environment = new AndroidJavaClass( "android.os.Environment" );  
 		AndroidJavaObject dirObj = environment.CallStatic<AndroidJavaObject>("getExternalStorageDirectory");
 		string path = dirObj.Call<string>("getAbsolutePath");
-		AndroidJavaObject uriObj = new AndroidJavaObject ("android.content.Intent", "android.intent.action.MEDIA_MOUNTED", uriClass.CallStatic<AndroidJavaObject>("parse",  "file://" + path));  
+		AndroidJavaObject uriObj = new AndroidJavaObject ("android.content.Intent", "android.intent.action.MEDIA_SCANNER_SCAN_FILE", uriClass.CallStatic<AndroidJavaObject>("parse",  "file://" + path));  
 		activity.Call ("sendBroadcast",  uriObj);  
 		Debug.Log ("[ARVIEW] PHOTOSHOT: Force Gallery directory scan at " + path);
 	}

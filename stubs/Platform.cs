@@ -1,7 +1,7 @@
 // Stand-in for the game engine's (UnityEngine) platform: Application, PlayerPrefs, Resources,
 // Input (set by the host: one touch, which also acts as mouse button 0, and keys), Time, Screen,
 // Debug, and the Android bridge (AndroidJavaObject / AndroidJavaClass) as a plain device stand-in
-// that logs its calls.
+// (Android 4.4 or later) that logs its calls.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -28,8 +28,14 @@ namespace UnityEngine
 		public static void LoadLevel (string name) => Engine.pendingLevel = name;
 		public static void Quit () => Engine.quit = true;
 
-		/// <summary>Writes a blank placeholder image under persistentDataPath.</summary>
-		public static void CaptureScreenshot (string filename) => File.WriteAllBytes (Path.Combine (persistentDataPath, filename), blankImage);
+		/// <summary>Writes a blank placeholder image under persistentDataPath: the file is there at once, empty
+		/// until the end of the frame.</summary>
+		public static void CaptureScreenshot (string filename)
+		{
+			string path = Path.Combine (persistentDataPath, filename);
+			File.WriteAllBytes (path, new byte[0]);
+			Engine.endOfFrame += () => File.WriteAllBytes (path, blankImage);
+		}
 	}
 
 	/// <summary>Keeps its values in PlayerPrefs.txt under persistentDataPath, one key=value a line.</summary>
@@ -131,7 +137,13 @@ namespace UnityEngine
 		public T GetStatic<T> (string field) => Result<T> (id + "." + field);
 		public T CallStatic<T> (string method, params object[] args) => Result<T> (id + "." + method + "(" + string.Join (", ", args) + ")");
 		public T Call<T> (string method, params object[] args) => CallStatic<T> (method, args);
-		public void Call (string method, params object[] args) => CallStatic<object> (method, args);
+		/// <summary>As on Android 4.4 and later, an app may not send the system's MEDIA_MOUNTED broadcast.</summary>
+		public void Call (string method, params object[] args)
+		{
+			if (method == "sendBroadcast" && args[0].ToString ().Contains ("android.intent.action.MEDIA_MOUNTED"))
+				throw new InvalidOperationException ("java.lang.SecurityException: Permission Denial: not allowed to send broadcast android.intent.action.MEDIA_MOUNTED");
+			CallStatic<object> (method, args);
+		}
 		public override string ToString () => id;
 
 		/// <summary>The device's storage is the data folder, so a path asked for is that folder.</summary>

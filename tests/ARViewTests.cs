@@ -54,8 +54,9 @@ public class ARViewTests : GameTest
 		string output = Play ("press ARView SaveSnapshot", "wait 1");
 		Assert.DoesNotContain ("Saving screenshot", output);
 		Assert.True (File.Exists (Path.Combine (data, "Barbie-ICanBe0000.png")));
-		Assert.True (File.Exists (Path.Combine (data, "Gallery", "My Barbie image 0.png")));
-		Assert.Contains ("sendBroadcast(android.content.Intent(android.intent.action.MEDIA_MOUNTED", output);
+		// The capture is empty until the end of its frame; the gallery gets the whole image.
+		Assert.NotEqual (0, new FileInfo (Path.Combine (data, "Gallery", "My Barbie image 0.png")).Length);
+		Assert.Contains ("sendBroadcast(android.content.Intent(android.intent.action.MEDIA_SCANNER_SCAN_FILE", output);
 		Assert.NotNull (Find ("GUI"));
 		Assert.NotNull (Find ("PhotoSaved"));
 		Play ("wait 2");
