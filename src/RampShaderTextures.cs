@@ -29,10 +29,12 @@ public class RampShaderTextures : MonoBehaviour {
 			renderer.sharedMaterial = rampsMaterial;
 		}
 		if (bakeOnAwake) {
-			// Baking runs only when a ramp texture is absent, so textures kept on the component
-			// are reused.
+			// Baking runs only when a ramp texture is absent; textures kept on the component are
+			// reused on the material.
 			if (!shadingRampTex || !rimRampTex)
 				Bake();
+			else
+				ApplyRamps();
 		}
 	}
 	

@@ -116,6 +116,16 @@ public class ARViewTests : GameTest
 			Assert.Equal (shared, (object)go.GetComponent<Renderer> ().sharedMaterial == own);
 			Assert.Equal (shared, own.GetTexture ("_Ramp") != null);
 		}
+
+		// Ramps kept on the component go on the fresh copy without a new bake.
+		var kept = new GameObject ("Kept");
+		kept.SetActive (false);
+		kept.AddComponent<Renderer> ().sharedMaterial = new Material ("Toon");
+		var stored = kept.AddComponent<RampShaderTextures> ();
+		stored.shadingRampTex = ramps.shadingRampTex;
+		stored.rimRampTex = ramps.rimRampTex;
+		kept.SetActive (true);
+		Assert.Same (ramps.rimRampTex, kept.GetComponent<Renderer> ().sharedMaterial.GetTexture ("_RimRamp"));
 	}
 
 	[Fact]
