@@ -130,6 +130,9 @@ public class JobSelectionCtrl : MonoBehaviour {
 	}
 	
 	public void OnSwipe (SwipeGesture gesture) {
+		// Wait until previous animation has completed
+		if (jobImage.Exists (image => image.GetComponent<iTween>() != null))
+			return;
 
         if (gesture.Direction == FingerGestures.SwipeDirection.Left) {
 			MoveCW();
