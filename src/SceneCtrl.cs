@@ -12,7 +12,7 @@ public class SceneCtrl : MonoBehaviour
 		RotateScene
 	}
 	
-	private const float UNKNOWN_COEFFICIENT = 1.0F;
+	private const float ICON_BAR_SWIPE_FACTOR = 1.0F;
 	private const int VISIBLE_ICONS = 3;
 	
 	//sound effects
@@ -314,7 +314,7 @@ public class SceneCtrl : MonoBehaviour
 	private void MoveIconBar (Vector2 touch)
 	{
 		// The bar follows the finger sideways from its last snapped slot.
-		float offset = (touch.x - lastTouchPosition.x) * UNKNOWN_COEFFICIENT;
+		float offset = (touch.x - lastTouchPosition.x) * ICON_BAR_SWIPE_FACTOR;
 		iconsBarRoot.transform.localPosition = new Vector3 (lastSnapPosition * 150F - 150 + offset, 70f, 0f);
 	}
 	
