@@ -141,7 +141,7 @@ public class SceneCtrl : MonoBehaviour
 			RaycastHit hit;
 			// The GUI camera is tested first, so an icon under the finger wins over any prop
 			// behind it.
-			Ray iconsCast = guiCamera.gameObject.camera.ScreenPointToRay (touchPosition);
+			Ray iconsCast = guiCamera.camera.ScreenPointToRay (touchPosition);
 			Ray propCast = Camera.main.ScreenPointToRay (touchPosition);
 			
 			//release not selected prop
@@ -284,7 +284,7 @@ public class SceneCtrl : MonoBehaviour
 			case InputType.RotateScene:	
 				// A full screen width of horizontal drag turns the scene by 720 degrees; moving
 				// left turns positive.
-				float deltaX = ((float)lastTouchPosition.x - (float)touchPosition.x) / (float)UnityEngine.Screen.width * 720f;
+				float deltaX = (lastTouchPosition.x - touchPosition.x) / Screen.width * 720f;
 				lastTouchPosition = touchPosition;
 				// Scene and doll turn by the same delta so they stay aligned.
 				sceneRoot.transform.Rotate (0f, deltaX, 0f);
@@ -346,7 +346,7 @@ public class SceneCtrl : MonoBehaviour
 	private void InstantiateProp (int index)
 	{
 		//limit scene objects
-		if (sceneObjectCount < 12) {
+		if (sceneObjectCount < AppSettings.MAX_OBJECT_ON_SCENE) {
 			currentProp = Instantiate (propsPrefabs [index]) as GameObject;
 			currentProp.transform.position = lastValidPropPosition;
 			currentProp.transform.parent = sceneRoot.transform;
@@ -391,8 +391,7 @@ public class SceneCtrl : MonoBehaviour
 			GameObject child = sceneRoot.transform.GetChild (i).gameObject;
 			if (child != currentProp) {
 				Vector3 childPosFlat = new Vector3 (child.transform.position.x, 0f, child.transform.position.z);
-				Vector3 propPosFlat2 = new Vector3 (currentProp.transform.position.x, 0f, currentProp.transform.position.z);
-				if (Vector3.Distance (childPosFlat, propPosFlat2) < 50f) {
+				if (Vector3.Distance (childPosFlat, propPosFlat) < 50f) {
 					return true;
 				}
 			}
