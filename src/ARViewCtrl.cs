@@ -194,8 +194,8 @@ public class ARViewCtrl : MonoBehaviour {
 		AndroidJavaClass environment = new AndroidJavaClass( "android.os.Environment" );  
 		AndroidJavaObject dirObj = environment.CallStatic<AndroidJavaObject>("getExternalStorageDirectory");
 		string path = dirObj.Call<string>("getAbsolutePath");
-		AndroidJavaObject uriObj = new AndroidJavaObject ("android.content.Intent", "android.intent.action.MEDIA_SCANNER_SCAN_FILE", uriClass.CallStatic<AndroidJavaObject>("parse",  "file://" + path));  
-		activity.Call ("sendBroadcast",  uriObj);  
+		AndroidJavaObject intentObj = new AndroidJavaObject ("android.content.Intent", "android.intent.action.MEDIA_SCANNER_SCAN_FILE", uriClass.CallStatic<AndroidJavaObject>("parse",  "file://" + path));  
+		activity.Call ("sendBroadcast",  intentObj);  
 		Debug.Log ("[ARVIEW] PHOTOSHOT: Force Gallery directory scan at " + path);
 	}
 

@@ -6,10 +6,10 @@ public class HowToPlayCtrl : MonoBehaviour {
 	public List<GameObject> tutorialPages;
 
 	private int selectedPage;
-	private UILabel numberbLabel;
+	private UILabel pageNumberLabel;
 
 	void Awake () {
-		numberbLabel = GameObject.Find ("PageNum").GetComponent<UILabel>();
+		pageNumberLabel = GameObject.Find ("PageNum").GetComponent<UILabel>();
 	}
 
 	// Use this for initialization
@@ -69,7 +69,7 @@ public class HowToPlayCtrl : MonoBehaviour {
 			selectedPage--;
 			ShowPage(selectedPage, 0.5f);
 
-			numberbLabel.text = string.Format("{0} / {1}", selectedPage, tutorialPages.Count);
+			pageNumberLabel.text = string.Format("{0} / {1}", selectedPage, tutorialPages.Count);
 		}
 	}
 
@@ -82,7 +82,7 @@ public class HowToPlayCtrl : MonoBehaviour {
 			selectedPage++;
 			ShowPage(selectedPage, 1.5f);
 
-			numberbLabel.text = string.Format("{0} / {1}", selectedPage, tutorialPages.Count);
+			pageNumberLabel.text = string.Format("{0} / {1}", selectedPage, tutorialPages.Count);
 		}
 	}
 

@@ -14,7 +14,7 @@ public class Registry
 	public static void DeserializeAll ()
 	{
 		// Missing key defaults to 1, so a first launch counts as a first game.
-		firstGame = (PlayerPrefs.GetInt ("FirstTimeHowToPlayShowed", 1) == 1) ? true : false;
+		firstGame = PlayerPrefs.GetInt ("FirstTimeHowToPlayShowed", 1) == 1;
 		soundVolume = PlayerPrefs.GetFloat ("SoundVolume", 1.0f);
 		Debug.Log ("[DESERIALIZE]");
 	}
