@@ -151,7 +151,7 @@ public class SceneCtrl : MonoBehaviour
 			if (Physics.Raycast (iconsCast, out hit, Mathf.Infinity)) {
 				
 				if (hit.collider.gameObject.tag == "Icons") {
-					//get fruit index
+					//get icon index
 					string objName = hit.collider.gameObject.name;
 					// Icon index is the text after the first underscore in the object's name;
 					// int.Parse throws if that is not an integer.
@@ -177,7 +177,7 @@ public class SceneCtrl : MonoBehaviour
 				//missed!
 				GameObject itemToSelect = null;
 				
-				//either an already instantiated fruit or the scene
+				//either an already instantiated prop or the scene
 				if (Physics.Raycast (propCast, out hit, Mathf.Infinity)) {
 					if (hit.collider.gameObject.tag == "SceneGround") {
 						// nothing: wait for release
@@ -300,7 +300,7 @@ public class SceneCtrl : MonoBehaviour
 		RaycastHit hit;
 		Ray ray = Camera.main.ScreenPointToRay (touch);
 		
-		//not optimized, but safe and gducky
+		//not optimized, but safe and quick
 		if (Physics.Raycast (ray, out hit, Mathf.Infinity, raycastMask)) {
 			
 			if (hit.collider.gameObject.tag == "SceneGround") {
